@@ -1,0 +1,7 @@
+namespace Priberex.ImportExport.Core.FluentInterface;
+
+public interface IGlobalOptions<T> : IFluentInterface where T : class
+{
+    IGlobalOptions<T> SheetName(string sheetName);
+    IGlobalOptions<T> LocalizeColumnHeaders();
+}

@@ -1,0 +1,11 @@
+namespace Priberex.ImportExport.Core;
+
+/// <summary>
+/// How the spreadsheet reacts to a value outside a validation list.
+/// </summary>
+public enum ValidationErrorStyle
+{
+    Stop,
+    Warning,
+    Information
+}
