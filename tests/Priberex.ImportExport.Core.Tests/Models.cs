@@ -18,3 +18,71 @@ public class Person
     public DateTime BirthDate { get; set; }
     public Address Address { get; set; }
 }
+
+public enum Department
+{
+    Sales,
+    Support
+}
+
+public class Employee
+{
+    public string FirstName { get; set; }
+    public string LastName { get; set; }
+    public DateTime HireDate { get; set; }
+    public decimal Salary { get; set; }
+    public Department Department { get; set; }
+    public string Team { get; set; }
+    public bool Active { get; set; }
+    public Address Address { get; set; }
+}
+
+public class OrderLine
+{
+    public string Product { get; set; }
+    public int Qty { get; set; }
+}
+
+public class Order
+{
+    public int Id { get; set; }
+    public IEnumerable<OrderLine> Lines { get; set; }
+    public string Customer { get; set; }
+}
+
+public class Customer
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public string Email { get; set; }
+    public Address Address { get; set; }
+    public IEnumerable<OrderLine> Orders { get; set; }
+}
+
+/// <summary>
+/// Has no configuration class, and a List collection.
+/// </summary>
+public class Invoice
+{
+    public int Id { get; set; }
+    public List<OrderLine> Lines { get; set; }
+}
+
+public class Payment
+{
+    public string Payer { get; set; }
+    public decimal Amount { get; set; }
+    public decimal Balance { get; set; }
+}
+
+public class Meeting
+{
+    public string Topic { get; set; }
+    public DateTime StartsAt { get; set; }
+}
+
+public class Contact
+{
+    public string Name { get; set; }
+    public string Phone { get; set; }
+}
