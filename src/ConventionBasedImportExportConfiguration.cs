@@ -87,6 +87,10 @@ public abstract class ConventionBasedImportExportConfiguration<T> : ImportExport
         // The item type is taken from the first generic argument, so a collection property must be
         // declared with a generic type such as List<Item>.
         var itemType = collectionModifier.ReturnType.GenericTypeArguments.First();
+        // The collection configuration takes Func<T, IEnumerable<TItem>>, whatever collection type
+        // the property is declared with.
+        var collectionSelector = Expression.Lambda(typeof(Func<,>).MakeGenericType(typeof(T), typeof(IEnumerable<>).MakeGenericType(itemType)),
+            collectionModifier.Body, collectionModifier.Parameters);
 
         MultiplePropertiesPropertyConfiguration<T> configuration = AddCollectionProperty() as MultiplePropertiesPropertyConfiguration<T>;
 
@@ -100,7 +104,7 @@ public abstract class ConventionBasedImportExportConfiguration<T> : ImportExport
         // The collection configuration type has a non-public constructor, so it is created through
         // reflection with NonPublic binding.
         var configurationObject = Activator.CreateInstance(configurationWithCollectionType, BindingFlags.Instance | BindingFlags.NonPublic,
-            null, new object[] { configuration, collectionModifier }, CultureInfo.CurrentCulture);
+            null, new object[] { configuration, collectionSelector }, CultureInfo.CurrentCulture);
 
         // Only scalar and string members of each item are exported; nested classes and byte arrays
         // inside items are ignored.

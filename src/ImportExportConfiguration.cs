@@ -113,6 +113,8 @@ namespace Priberex.ImportExport.Core
 
     private IList<IGenericPropertyConfiguration<T>> properties = new List<IGenericPropertyConfiguration<T>>();
 
+    private IEnumerable<IComputedPropertyProcessor<T>> computedPropertyProcessors;
+
     #region FluentInterface
 
     /// <summary>
@@ -361,10 +363,14 @@ namespace Priberex.ImportExport.Core
     /// <returns>L'elenco dei valori delle proprietà per l'elemento</returns>
     IEnumerable<IEnumerable<PropertyValue>> IImportExportConfiguration<T>.GetValuesFor(T item, IEnumerable<T> items, IExcludedColumnsConfiguration<T> excludedColumnsConfiguration, IValidationValuesConfiguration<T> validationValuesConfiguration)
     {
-      // Processors are rebuilt on every call and only for top-level computed columns. A computed
-      // column nested inside the collection has no processor, and the Single lookup for it would
-      // throw.
-      var computedPropertyProcessors = CreateComputedPropertyProcessors();
+      // Processors are built at the first item of a pass over items and kept for the rest of it,
+      // so the running values carry from row to row. They exist only for top-level computed
+      // columns: a computed column nested inside the collection has no processor, and the Single
+      // lookup for it would throw.
+      if (computedPropertyProcessors == null || ReferenceEquals(item, items.FirstOrDefault()))
+      {
+        computedPropertyProcessors = CreateComputedPropertyProcessors();
+      }
 
       // Without a collection, each column yields a one-element list, which is one cell for this
       // item.
@@ -543,10 +549,9 @@ namespace Priberex.ImportExport.Core
           else if (property is IMultipleValuesPropertyConfiguration<T>)
           {
             var propertyName = (property as IMultipleValuesPropertyConfiguration<T>).PropertyName;
-            // Collection definitions are filtered by ExcludedColumnsNames, while the values are
-            // filtered by ExcludedCollectionColumnsNames. The two lists must agree or definitions
-            // and values go out of step.
-            if (!excludedColumnsConfiguration.ExcludedColumnsNames.Contains(propertyName))
+            // Collection definitions are filtered by ExcludedCollectionColumnsNames, as the headers
+            // and values are, so definitions and values stay in step.
+            if (!excludedColumnsConfiguration.ExcludedCollectionColumnsNames.Contains(propertyName))
             {
               var definition = (property as IMultipleValuesPropertyConfiguration<T>).GetDefinition();
 

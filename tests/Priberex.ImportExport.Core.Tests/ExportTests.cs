@@ -116,6 +116,33 @@ public class ExportTests
     }
 
     [Fact]
+    public void A_convention_configuration_takes_a_List_collection_as_rows()
+    {
+        var invoices = new[] { new Invoice { Id = 4, Lines = new() { new OrderLine { Product = "Nut", Qty = 2 }, new OrderLine { Product = "Cog", Qty = 3 } } } };
+
+        var sheet = Spreadsheet.Open(Spreadsheet.Export().Export(invoices).FileBinary).GetSheetAt(0);
+
+        Assert.Equal(new[] { "Id", "Product", "Qty" }, Row(sheet, 0));
+        Assert.Equal(new[] { "4", "Cog", "3" }, Row(sheet, 2));
+    }
+
+    [Fact]
+    public void A_computed_column_carries_its_running_value_from_row_to_row()
+    {
+        var payments = new[] { 10m, 20m, 30m }.Select(amount => new Payment { Amount = amount }).ToArray();
+        var export = Spreadsheet.Export();
+        export.Export(payments);
+
+        var workbook = Spreadsheet.Open(export.Export(payments).FileBinary);
+
+        var sheet = workbook.GetSheetAt(0);
+        Assert.Equal(new[] { "10", "30", "60" }, new[] { 1, 2, 3 }.Select(row => sheet.Text(row, 1)));
+        var fonts = new[] { 1, 2, 3 }.Select(row => sheet.GetRow(row).GetCell(1).CellStyle.GetFont(workbook)).ToList();
+        Assert.Equal(new[] { false, true, true }, fonts.Select(f => f.Color == IndexedColors.Red.Index));
+        Assert.Equal(new[] { false, false, true }, fonts.Select(f => f.IsBold));
+    }
+
+    [Fact]
     public void Excluded_columns_and_collection_columns_are_left_out()
     {
         var export = Spreadsheet.Export();
@@ -126,6 +153,7 @@ public class ExportTests
 
         Assert.Equal(new[] { "Qty", "Customer" }, Row(sheet, 0));
         Assert.Equal(new[] { "7", "Acme" }, Row(sheet, 2));
+        Assert.Equal(100 * 256 / 7, sheet.GetColumnWidth(1));
     }
 
     [Fact]
