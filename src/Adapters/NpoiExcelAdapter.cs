@@ -228,7 +228,7 @@ public class NpoiExcelAdapter : IExcelAdapter
 
     public DataTableImportResult ImportToDataTable(byte[] fileBinary, ExcelFileFormat format = ExcelFileFormat.Xlsx)
     {
-        return ImportToDataTable(new MemoryStream(fileBinary ?? Array.Empty<byte>()), format);
+        return ImportToDataTable(new MemoryStream(fileBinary), format);
     }
 
     public DataTableImportResult ImportToDataTable(Stream stream, ExcelFileFormat format = ExcelFileFormat.Xlsx)

@@ -154,6 +154,9 @@ public class ExportTests
         Assert.Equal(new[] { "Qty", "Customer" }, Row(sheet, 0));
         Assert.Equal(new[] { "7", "Acme" }, Row(sheet, 2));
         Assert.Equal(100 * 256 / 7, sheet.GetColumnWidth(1));
+        var withoutSalary = Spreadsheet.Import().Import<Employee>(export.Export(Employees()).FileBinary,
+            excludedColumnsConfiguration: export.CreateExcludedColumnsConfigurationFor<Employee>().Exclude(x => x.Salary));
+        Assert.Equal(("Ann", 0m), (withoutSalary.ImportedItems.First().Item.FirstName, withoutSalary.ImportedItems.First().Item.Salary));
     }
 
     [Fact]
