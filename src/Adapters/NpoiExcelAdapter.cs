@@ -119,7 +119,7 @@ public class NpoiExcelAdapter : IExcelAdapter
 
             // Headers are matched to setters by their text; a header that no setter takes is kept as
             // an extra column.
-            var matchedColumns = new Dictionary<int, PropertySetter<T>>();
+            var matchedColumns = new Dictionary<int, (PropertySetter<T> Setter, Action<T, object> Assign, Func<object, bool> IsValid)>();
             var extraColumns = new Dictionary<int, string>();
             foreach (var cell in sheet.GetRow(0)?.Cells ?? new List<ICell>())
             {
@@ -127,7 +127,7 @@ public class NpoiExcelAdapter : IExcelAdapter
                 var setter = setters.FirstOrDefault(s => string.Equals(s.ColumnHeaderText.Trim(), headerText, StringComparison.OrdinalIgnoreCase));
                 if (setter != null)
                 {
-                    matchedColumns[cell.ColumnIndex] = setter;
+                    matchedColumns[cell.ColumnIndex] = (setter, setter.Setter.Compile(), setter.ImportValidation?.Compile());
                 }
                 else if (headerText.Length > 0)
                 {
@@ -135,8 +135,6 @@ public class NpoiExcelAdapter : IExcelAdapter
                 }
             }
 
-            var assign = setters.ToDictionary(s => s, s => s.Setter.Compile());
-            var validate = setters.Where(s => s.ImportValidation != null).ToDictionary(s => s, s => s.ImportValidation.Compile());
             var importedItems = new List<ImportedItem<T>>();
             var skippedItems = new List<SkippedItem<T>>();
 
@@ -150,7 +148,7 @@ public class NpoiExcelAdapter : IExcelAdapter
 
                 var item = configuration.InitializeClass<T>();
                 var messages = new List<string>();
-                foreach (var (column, setter) in matchedColumns)
+                foreach (var (column, (setter, assign, isValid)) in matchedColumns)
                 {
                     var cell = row?.GetCell(column);
                     object value = setter.DefaultValueOnImport;
@@ -166,12 +164,12 @@ public class NpoiExcelAdapter : IExcelAdapter
                         continue;
                     }
 
-                    if (validate.TryGetValue(setter, out var isValid) && !isValid(value))
+                    if (isValid?.Invoke(value) == false)
                     {
                         messages.Add(setter.ImportValidationMessage?.Compile()(value));
                     }
 
-                    assign[setter](item, value);
+                    assign(item, value);
                 }
 
                 // Row numbers as a person sees them: the headers on row 1, the first data row 2.
