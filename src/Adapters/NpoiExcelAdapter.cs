@@ -119,7 +119,7 @@ public class NpoiExcelAdapter : IExcelAdapter
 
             // Headers are matched to setters by their text; a header that no setter takes is kept as
             // an extra column.
-            var matchedColumns = new Dictionary<int, (PropertySetter<T> Setter, Action<T, object> Assign, Func<object, bool> IsValid)>();
+            var matchedColumns = new Dictionary<int, (PropertySetter<T> Setter, Action<T, object> Assign, Func<object, bool> IsValid, Func<object, string> Message)>();
             var extraColumns = new Dictionary<int, string>();
             foreach (var cell in sheet.GetRow(0)?.Cells ?? new List<ICell>())
             {
@@ -127,7 +127,7 @@ public class NpoiExcelAdapter : IExcelAdapter
                 var setter = setters.FirstOrDefault(s => string.Equals(s.ColumnHeaderText.Trim(), headerText, StringComparison.OrdinalIgnoreCase));
                 if (setter != null)
                 {
-                    matchedColumns[cell.ColumnIndex] = (setter, setter.Setter.Compile(), setter.ImportValidation?.Compile());
+                    matchedColumns[cell.ColumnIndex] = (setter, setter.Setter.Compile(), setter.ImportValidation?.Compile(), setter.ImportValidationMessage?.Compile());
                 }
                 else if (headerText.Length > 0)
                 {
@@ -148,7 +148,7 @@ public class NpoiExcelAdapter : IExcelAdapter
 
                 var item = configuration.InitializeClass<T>();
                 var messages = new List<string>();
-                foreach (var (column, (setter, assign, isValid)) in matchedColumns)
+                foreach (var (column, (setter, assign, isValid, message)) in matchedColumns)
                 {
                     var cell = row?.GetCell(column);
                     object value = setter.DefaultValueOnImport;
@@ -166,7 +166,7 @@ public class NpoiExcelAdapter : IExcelAdapter
 
                     if (isValid?.Invoke(value) == false)
                     {
-                        messages.Add(setter.ImportValidationMessage?.Compile()(value));
+                        messages.Add(message?.Invoke(value));
                     }
 
                     assign(item, value);
