@@ -62,10 +62,12 @@ public abstract class ConventionBasedImportExportConfiguration<T> : ImportExport
             else AddProperty(prop.PropertyType, prop.Name);
     }
 
-    private void AddProperty(Type propertyType, string propertyName, bool isNested = false)
+    private void AddProperty(Type propertyType, string propertyName, bool isNested = false, IEnumerable<Type> enclosingTypes = null)
     {
         // Value types, strings and byte arrays become columns; other classes are flattened
-        // recursively, so Address.City yields the path "Address.City" marked as nested.
+        // recursively, so Address.City yields the path "Address.City" marked as nested. A class
+        // that is T or already encloses the property, and a collection, are not flattened.
+        enclosingTypes ??= new[] { typeof(T) };
         if (propertyType.IsValueType || propertyType == typeof(string) || propertyType == typeof(byte[]))
         {
             var property = PropertyConfigurationBuilder.BuildProperty<T>(
@@ -74,9 +76,9 @@ public abstract class ConventionBasedImportExportConfiguration<T> : ImportExport
 
             AddProperty(property);
         }
-        else if (propertyType.IsClass)
+        else if (propertyType.IsClass && propertyType.GetInterface(typeof(IEnumerable).FullName) == null && !enclosingTypes.Contains(propertyType))
             foreach (var prop in propertyType.GetProperties(BindingFlags.Public | BindingFlags.Instance))
-                AddProperty(prop.PropertyType, $"{propertyName}.{prop.Name}", true);
+                AddProperty(prop.PropertyType, $"{propertyName}.{prop.Name}", true, enclosingTypes.Append(propertyType));
     }
 
     private void AddCollection(Type propertyType, string propertyName)
@@ -84,9 +86,11 @@ public abstract class ConventionBasedImportExportConfiguration<T> : ImportExport
         //Collection is a public instance property or field
         var collectionModifier = GetPropertyAccessLambdaExpression(typeof(T), propertyName);
 
-        // The item type is taken from the first generic argument, so a collection property must be
-        // declared with a generic type such as List<Item>.
-        var itemType = collectionModifier.ReturnType.GenericTypeArguments.First();
+        // The item type is an array's element type, else the first generic argument, as in
+        // List<Item>. Only items of a class other than string have members to use as columns, so a
+        // collection of values or strings is left out.
+        var itemType = collectionModifier.ReturnType.IsArray ? collectionModifier.ReturnType.GetElementType() : collectionModifier.ReturnType.GenericTypeArguments.First();
+        if (!itemType.IsClass || itemType == typeof(string)) return;
         // The collection configuration takes Func<T, IEnumerable<TItem>>, whatever collection type
         // the property is declared with.
         var collectionSelector = Expression.Lambda(typeof(Func<,>).MakeGenericType(typeof(T), typeof(IEnumerable<>).MakeGenericType(itemType)),

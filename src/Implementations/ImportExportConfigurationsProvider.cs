@@ -42,6 +42,7 @@ namespace Priberex.ImportExport.Core.Implementations
                 // is then cached beside the scanned ones, so later calls with that name find it
                 // instead of building another.
                 configuration = CreateConventionBasedConfigurationFor<T>();
+                ((ImportExportConfiguration<T>)configuration).HasName(configurationName);
                 var updatedConfigurations = new List<IImportExportConfiguration<T>>(configurations) {configuration};
                 cachedConfigurations.AddOrUpdate(typeof(T), updatedConfigurations, (t, o) => updatedConfigurations);
             }
@@ -106,7 +107,19 @@ namespace Priberex.ImportExport.Core.Implementations
 
             try
             {
-                var configurationTypes = assembly.GetTypes().Where(t => typeof(IImportExportConfiguration<T>).IsAssignableFrom(t)).ToList();
+                // A type whose dependency is missing leaves a null in the types that did load, and
+                // abstract classes and interfaces cannot be created, so all of those are passed over.
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types;
+                }
+
+                var configurationTypes = types.Where(t => t != null && !t.IsAbstract && typeof(IImportExportConfiguration<T>).IsAssignableFrom(t)).ToList();
 
                 foreach (var type in configurationTypes)
                 {

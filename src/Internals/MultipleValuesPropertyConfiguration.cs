@@ -155,7 +155,7 @@ internal static class PropertyConfigurationBuilder
             new[] { p1, p2 });
 
         // Takes the name "v" from the assignment parameter, because ParameterExpressionModifier
-        // matches parameters by name.
+        // matches parameters by name and type.
         var valueParameter = Expression.Parameter(typeof(object), assignmentLambda.Parameters.Last().Name);
 
         return Expression.Lambda<Action<T, object>>(
@@ -171,9 +171,8 @@ internal static class PropertyConfigurationBuilder
     }
 
     /// <summary>
-    /// Replaces every parameter whose name matches with a cast of the new object parameter to the
-    /// target type. The match is by name, so a getter whose own parameter is also named "v" would
-    /// be replaced too.
+    /// Replaces every parameter whose name and type match with a cast of the new object parameter
+    /// to the target type, so a getter whose own parameter is also named "v" keeps it.
     /// </summary>
     internal class ParameterExpressionModifier : ExpressionVisitor
     {
@@ -190,7 +189,7 @@ internal static class PropertyConfigurationBuilder
 
         protected override Expression VisitParameter(ParameterExpression node)
         {
-            if (node.Name == internalParameter.Name)
+            if (node.Name == internalParameter.Name && node.Type == internalType)
             {
                 return Expression.Convert(internalParameter, internalType);
             }

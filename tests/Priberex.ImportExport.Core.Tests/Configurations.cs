@@ -77,6 +77,13 @@ public class CustomerSummaryConfiguration : ConventionBasedImportExportConfigura
     }
 }
 
+/// <summary>
+/// An abstract configuration, which the provider passes over.
+/// </summary>
+public abstract class PaymentConfigurationBase : ImportExportConfiguration<Payment>
+{
+}
+
 public class PaymentConfiguration : ImportExportConfiguration<Payment>
 {
     public PaymentConfiguration()

@@ -127,6 +127,17 @@ public class ExportTests
     }
 
     [Fact]
+    public void A_convention_configuration_takes_an_array_as_rows_and_leaves_out_cycles_and_value_lists()
+    {
+        var branches = new[] { new Branch { Name = "North", Codes = new[] { 1 }, Office = new Office { City = "Oslo", Phones = new() { "555" } }, Lines = new[] { new OrderLine { Product = "Nut", Qty = 2 } } } };
+
+        var sheet = Spreadsheet.Open(Spreadsheet.Export().Export(branches).FileBinary).GetSheetAt(0);
+
+        Assert.Equal(new[] { "Name", "Office City", "Product", "Qty" }, Row(sheet, 0));
+        Assert.Equal(new[] { "North", "Oslo", "Nut", "2" }, Row(sheet, 1));
+    }
+
+    [Fact]
     public void A_computed_column_carries_its_running_value_from_row_to_row()
     {
         var payments = new[] { 10m, 20m, 30m }.Select(amount => new Payment { Amount = amount }).ToArray();

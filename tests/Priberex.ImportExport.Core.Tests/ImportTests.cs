@@ -86,9 +86,12 @@ public class ImportTests
         var folder = Directory.CreateTempSubdirectory().FullName;
         File.Copy(typeof(ImportTests).Assembly.Location, Path.Combine(folder, "Configurations.dll"));
 
-        var configuration = new ImportExportConfigurationsProvider().FindConfigurationFor<Employee>("Template", folder);
+        var provider = new ImportExportConfigurationsProvider();
+        var configuration = provider.FindConfigurationFor<Employee>("Template", folder);
 
         Assert.Equal(nameof(EmployeeTemplateConfiguration), configuration.GetType().Name);
+        Assert.Equal(nameof(PaymentConfiguration), provider.FindConfigurationFor<Payment>(null, folder).GetType().Name);
+        Assert.Same(provider.FindConfigurationFor<Person>("Missing"), provider.FindConfigurationFor<Person>("Missing"));
     }
 
     [Fact]

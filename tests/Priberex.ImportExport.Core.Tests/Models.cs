@@ -86,3 +86,23 @@ public class Contact
     public string Name { get; set; }
     public string Phone { get; set; }
 }
+
+/// <summary>
+/// Has no configuration class: a reference to its own type, an array of values, an array collection
+/// and a nested class with a list and a reference back to its parent.
+/// </summary>
+public class Branch
+{
+    public string Name { get; set; }
+    public int[] Codes { get; set; }
+    public Branch Parent { get; set; }
+    public Office Office { get; set; }
+    public OrderLine[] Lines { get; set; }
+}
+
+public class Office
+{
+    public string City { get; set; }
+    public List<string> Phones { get; set; }
+    public Branch Branch { get; set; }
+}
