@@ -55,7 +55,7 @@ public abstract class ConventionBasedImportExportConfiguration<T> : ImportExport
     private void SearchAndAddProperties()
     {
         // String and byte[] implement IEnumerable but are treated as single values; any other
-        // enumerable property is registered as a collection.
+        // enumerable property is registered as a collection when its items have columns to give.
         foreach (var prop in typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance))
             if (prop.PropertyType != typeof(string) && prop.PropertyType != typeof(byte[]) && prop.PropertyType.GetInterface(typeof(IEnumerable).FullName) != null)
                 AddCollection(prop.PropertyType, prop.Name);
@@ -87,10 +87,10 @@ public abstract class ConventionBasedImportExportConfiguration<T> : ImportExport
         var collectionModifier = GetPropertyAccessLambdaExpression(typeof(T), propertyName);
 
         // The item type is an array's element type, else the first generic argument, as in
-        // List<Item>. Only items of a class other than string have members to use as columns, so a
-        // collection of values or strings is left out.
+        // List<Item>. Only items of a class that is no enumerable have members to use as columns, so
+        // a collection of values, strings or collections is left out.
         var itemType = collectionModifier.ReturnType.IsArray ? collectionModifier.ReturnType.GetElementType() : collectionModifier.ReturnType.GenericTypeArguments.First();
-        if (!itemType.IsClass || itemType == typeof(string)) return;
+        if (!itemType.IsClass || itemType.GetInterface(typeof(IEnumerable).FullName) != null) return;
         // The collection configuration takes Func<T, IEnumerable<TItem>>, whatever collection type
         // the property is declared with.
         var collectionSelector = Expression.Lambda(typeof(Func<,>).MakeGenericType(typeof(T), typeof(IEnumerable<>).MakeGenericType(itemType)),
