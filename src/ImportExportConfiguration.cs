@@ -341,9 +341,7 @@ namespace Priberex.ImportExport.Core
 
           if (!excludedColumnsConfiguration.ExcludedColumnsNames.Contains(propertyName))
           {
-            var columnHeaderText = columnHeaderTextResolver.GetColumnHeaderText(property as IPropertyConfiguration<T>, columnHeaderTextConvention, localizationHelper);
-            
-            yield return columnHeaderText;
+            yield return columnHeaderTextResolver.GetColumnHeaderText(property as IPropertyConfiguration<T>, columnHeaderTextConvention, localizationHelper);
           }
         }
         else
@@ -530,9 +528,7 @@ namespace Priberex.ImportExport.Core
             var propertyName = (property as ISingleValuePropertyConfiguration<T>).PropertyName;
             if (!excludedColumnsConfiguration.ExcludedColumnsNames.Contains(propertyName))
             {
-              var definition = (property as ISingleValuePropertyConfiguration<T>).GetDefinition(this, validationValuesConfiguration);
-
-              yield return definition;
+              yield return (property as ISingleValuePropertyConfiguration<T>).GetDefinition(this, validationValuesConfiguration);
             }
           }
           else if (property is IComputedPropertyConfiguration<T>)
@@ -541,9 +537,7 @@ namespace Priberex.ImportExport.Core
             var propertyName = computedPropertyConfiguration.PropertyName;
             if (!excludedColumnsConfiguration.ExcludedColumnsNames.Contains(propertyName))
             {
-              var definition = computedPropertyConfiguration.GetDefinition(this, computedPropertyProcessors.Single(p => p.PropertyConfigurationId == computedPropertyConfiguration.Id));
-
-              yield return definition;
+              yield return computedPropertyConfiguration.GetDefinition(this, computedPropertyProcessors.Single(p => p.PropertyConfigurationId == computedPropertyConfiguration.Id));
             }
           }
           else if (property is IMultipleValuesPropertyConfiguration<T>)
@@ -553,9 +547,7 @@ namespace Priberex.ImportExport.Core
             // and values are, so definitions and values stay in step.
             if (!excludedColumnsConfiguration.ExcludedCollectionColumnsNames.Contains(propertyName))
             {
-              var definition = (property as IMultipleValuesPropertyConfiguration<T>).GetDefinition();
-
-              yield return definition;
+              yield return (property as IMultipleValuesPropertyConfiguration<T>).GetDefinition();
             }
           }
         }
@@ -573,9 +565,7 @@ namespace Priberex.ImportExport.Core
           var propertyName = (property as ISingleValuePropertyConfiguration<T>).PropertyName;
           if (!excludedColumnsConfiguration.ExcludedColumnsNames.Contains(propertyName))
           {
-            var propertySetter = (property as ISingleValuePropertyConfiguration<T>).GetSetter(this, localizationHelper);
-
-            yield return propertySetter;
+            yield return (property as ISingleValuePropertyConfiguration<T>).GetSetter(this, localizationHelper);
           }
         }
       }
@@ -683,8 +673,7 @@ namespace Priberex.ImportExport.Core
       // Only top-level computed columns get a processor.
       foreach (var computedPropertyConfiguration in properties.Where(p => (p is IComputedPropertyConfiguration<T>)).Cast<IComputedPropertyConfiguration<T>>())
       {
-        var computedPropertyProcessor = new ComputedPropertyProcessor<T>(computedPropertyConfiguration);
-        result.Add(computedPropertyProcessor);
+        result.Add(new ComputedPropertyProcessor<T>(computedPropertyConfiguration));
       }
 
       return result;

@@ -196,9 +196,7 @@ namespace Priberex.ImportExport.Core.Implementations
                 throw new Exception("Error creating convention based configuration. Type not found");
             }
 
-            var configurationInstance = Activator.CreateInstance(t);
-
-            return configurationInstance as IImportExportConfiguration<T>;
+            return Activator.CreateInstance(t) as IImportExportConfiguration<T>;
         }
     }
 }

@@ -59,7 +59,7 @@ namespace Priberex.ImportExport.Core.Internals
                 }
             }
 
-            var propertyValue = new PropertyValue(
+            return new PropertyValue(
                     Value: PropertyValue?.Invoke(item, computedValue),
                     Type: PropertyType,
                     WrapText: WrapText,
@@ -71,8 +71,6 @@ namespace Priberex.ImportExport.Core.Internals
             {
                 TextTransformations = textTransformations.Where(tt => tt.When(item, items, computedValue)).Select(tt => tt.TextTransformationType)
             };
-
-            return propertyValue;
         }
 
         /// <summary>
@@ -105,7 +103,7 @@ namespace Priberex.ImportExport.Core.Internals
                 }
             }
 
-            var propertyValue = new PropertyValue(
+            return new PropertyValue(
                     Value: PropertyValue?.Invoke(fromValue, computedValue),
                     Type: PropertyType,
                     WrapText: WrapText,
@@ -117,8 +115,6 @@ namespace Priberex.ImportExport.Core.Internals
             {
                 TextTransformations = textTransformations.Where(tt => tt.When(fromValue, Enumerable.Empty<T>(), computedValue)).Select(tt => tt.TextTransformationType)
             };
-
-            return propertyValue;
         }
 
         internal void AddTextTransormation(ComputedPropertyTextTranformation<T> textTranformation) => textTransformations.Add(textTranformation);

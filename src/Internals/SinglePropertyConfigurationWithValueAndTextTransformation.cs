@@ -36,10 +36,7 @@ namespace Priberex.ImportExport.Core.Internals
             propertyConfiguration.AddTextTransformation(new TextTransformation<T>(textTransformationType,
                 whenExpression));
 
-            var singlePropertyConfigurationWithValue 
-                = new SinglePropertyConfigurationWithValue<T, TProperty>(configuration, propertyConfiguration);
-            
-            return singlePropertyConfigurationWithValue;
+            return new SinglePropertyConfigurationWithValue<T, TProperty>(configuration, propertyConfiguration);
         }
 
         /// <summary>
@@ -50,10 +47,7 @@ namespace Priberex.ImportExport.Core.Internals
             propertyConfiguration.AddTextTransformation(new TextTransformation<T>(textTransformationType,
                 (x, items) => true));
             
-            var singlePropertyConfigurationWithValue 
-                = new SinglePropertyConfigurationWithValue<T, TProperty>(configuration, propertyConfiguration);
-            
-            return singlePropertyConfigurationWithValue;
+            return new SinglePropertyConfigurationWithValue<T, TProperty>(configuration, propertyConfiguration);
         }
         
         Type IFluentInterface.GetType() => GetType();

@@ -74,10 +74,7 @@ namespace Priberex.ImportExport.Core.Internals
                 ? null
                 : () => valuesExpression()?.Cast<object>();
             propertyConfiguration.ListValidationValuesExternalSheetName = valuesExternalSheetName;
-            var singlePropertyConfigurationWithValue 
-                = new SinglePropertyConfigurationWithValue<T, TProperty>(configuration, propertyConfiguration);
-            
-            return singlePropertyConfigurationWithValue;
+            return new SinglePropertyConfigurationWithValue<T, TProperty>(configuration, propertyConfiguration);
         }
 
         /// <summary>
@@ -90,10 +87,7 @@ namespace Priberex.ImportExport.Core.Internals
             propertyConfiguration.ValidationType = ValidationType.List;
             propertyConfiguration.ListValidationValuesExternalSheetName = valuesExternalSheetName;
 
-            var singlePropertyConfigurationWithValue 
-                = new SinglePropertyConfigurationWithValue<T, TProperty>(configuration, propertyConfiguration);
-            
-            return singlePropertyConfigurationWithValue;
+            return new SinglePropertyConfigurationWithValue<T, TProperty>(configuration, propertyConfiguration);
         }
     }
 }
