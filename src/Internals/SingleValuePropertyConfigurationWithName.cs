@@ -27,8 +27,8 @@ namespace Priberex.ImportExport.Core.Internals
             Expression<Func<T, TProperty>> valueExpression)
         {
             // The typed expression is boxed to object and compiled once here, not on each read.
-            propertyConfiguration.PropertyValue = ((Expression<Func<T, object>>)valueExpression
-                .ConvertExpressionReturnTypeToObject())
+            propertyConfiguration.PropertyValue = valueExpression
+                .ConvertExpressionReturnTypeToObject()
                 .Compile();
 
             // Each WithValue call adds the property again, so calling it twice gives two entries.
