@@ -116,12 +116,12 @@ public abstract class ConventionBasedImportExportConfiguration<T> : ImportExport
             if (prop.PropertyType.IsValueType || prop.PropertyType == typeof(string))
             {
                 //Collection property is public readable instance property or field
-                var propertyAccessToStringExpr = GetPropertyAccessLambdaExpression(itemType, prop.Name);
-                var withValuesArgument =
+                var propertyAccessExpr = GetPropertyAccessLambdaExpression(itemType, prop.Name);
+                var configurationWithName =
                     configurationUsePropertyMethod.MakeGenericMethod(prop.PropertyType).Invoke(configurationObject,
-                        new object[] { propertyAccessToStringExpr });
+                        new object[] { propertyAccessExpr });
 
-                var withValuesArgumentType = withValuesArgument.GetType().GetMethod("WithValues",
+                var withValuesMethod = configurationWithName.GetType().GetMethod("WithValues",
                     BindingFlags.Public | BindingFlags.Instance);
 
                 // Builds l => l.Select(x => x.Prop), so each item member becomes the list of its
@@ -130,11 +130,11 @@ public abstract class ConventionBasedImportExportConfiguration<T> : ImportExport
 
                 var enumerableSelect =
                     Expression.Call(typeof(Enumerable), "Select", new[] { itemType, prop.PropertyType },
-                        expressionParameter, propertyAccessToStringExpr);
+                        expressionParameter, propertyAccessExpr);
 
                 var enumerableSelectLambdaExpr = Expression.Lambda(enumerableSelect, expressionParameter);
 
-                withValuesArgumentType.Invoke(withValuesArgument, new object[] { enumerableSelectLambdaExpr });
+                withValuesMethod.Invoke(configurationWithName, new object[] { enumerableSelectLambdaExpr });
             }
     }
 

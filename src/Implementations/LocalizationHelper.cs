@@ -21,12 +21,12 @@ namespace Priberex.ImportExport.Core.Implementations
         {
             var resourceNames = assembly.GetManifestResourceNames();
             
-            foreach (var x in resourceNames)
+            foreach (var resourceName in resourceNames)
             {
-                if (x.ToLowerInvariant().EndsWith(".resources"))
+                if (resourceName.ToLowerInvariant().EndsWith(".resources"))
                 {
                     // Removes every occurrence of ".resources", not just the suffix.
-                    var resourceClassName = x.Replace(".resources", string.Empty);
+                    var resourceClassName = resourceName.Replace(".resources", string.Empty);
 
                     var resourceClassType = assembly.GetType(resourceClassName);
 

@@ -150,7 +150,7 @@ internal class SinglePropertyConfigurationWithValueAndCellColor<T, TProperty> :
     {
         // Transformations are appended, so several colours may be registered for one column, each
         // with its own condition.
-        propertyConfiguration.AddCellColorTransformations(new ColorTransformation<T>(color, whenExpression));
+        propertyConfiguration.AddCellColorTransformation(new ColorTransformation<T>(color, whenExpression));
 
         return new SinglePropertyConfigurationWithValue<T, TProperty>(configuration, propertyConfiguration);
     }
@@ -160,7 +160,7 @@ internal class SinglePropertyConfigurationWithValueAndCellColor<T, TProperty> :
     /// </summary>
     public ISinglePropertyConfigurationWithValue<T, TProperty> Always()
     {
-        propertyConfiguration.AddCellColorTransformations(
+        propertyConfiguration.AddCellColorTransformation(
             new ColorTransformation<T>(color, _ => true));
 
         return new SinglePropertyConfigurationWithValue<T, TProperty>(configuration, propertyConfiguration);

@@ -230,7 +230,7 @@ namespace Priberex.ImportExport.Core.Internals
             fontColorTransformations.Add(colorTransformation);
         }
 
-        internal void AddCellColorTransformations(
+        internal void AddCellColorTransformation(
             ColorTransformation<T> colorTransformation)
         {
             cellColorTransformations.Add(colorTransformation);
