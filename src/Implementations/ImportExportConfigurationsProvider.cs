@@ -105,36 +105,30 @@ namespace Priberex.ImportExport.Core.Implementations
         {
             var configurations = new List<IImportExportConfiguration<T>>();
 
+            // A type whose dependency is missing leaves a null in the types that did load, and
+            // abstract classes and interfaces cannot be created, so all of those are passed over.
+            Type[] types;
             try
             {
-                // A type whose dependency is missing leaves a null in the types that did load, and
-                // abstract classes and interfaces cannot be created, so all of those are passed over.
-                Type[] types;
-                try
-                {
-                    types = assembly.GetTypes();
-                }
-                catch (ReflectionTypeLoadException e)
-                {
-                    types = e.Types;
-                }
-
-                var configurationTypes = types.Where(t => t != null && !t.IsAbstract && typeof(IImportExportConfiguration<T>).IsAssignableFrom(t)).ToList();
-
-                foreach (var type in configurationTypes)
-                {
-                    // Each matching type must have a public parameterless constructor; others make
-                    // Activator throw.
-                    if (!(Activator.CreateInstance(type) is IImportExportConfiguration<T> configuration))
-                    {
-                        continue;
-                    }
-
-                    configurations.Add(configuration);
-                }
+                types = assembly.GetTypes();
             }
-            catch (ReflectionTypeLoadException)
+            catch (ReflectionTypeLoadException e)
             {
+                types = e.Types;
+            }
+
+            var configurationTypes = types.Where(t => t != null && !t.IsAbstract && typeof(IImportExportConfiguration<T>).IsAssignableFrom(t)).ToList();
+
+            foreach (var type in configurationTypes)
+            {
+                // Each matching type must have a public parameterless constructor; others make
+                // Activator throw.
+                if (!(Activator.CreateInstance(type) is IImportExportConfiguration<T> configuration))
+                {
+                    continue;
+                }
+
+                configurations.Add(configuration);
             }
 
             return configurations;
